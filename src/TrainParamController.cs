@@ -41,6 +41,7 @@ public class TrainParamController : MonoBehaviour
         var price = param.GetPrice();
 
         _reachMaxLevel = param.Value >= param.MaxValue;
+        UpgradeButton.SetActive(!_reachMaxLevel);
 
         // A snapshot of the coins passed in. OnClick trusts it, so the row must be re-initialised
         // after coins change.
@@ -63,6 +64,11 @@ public class TrainParamController : MonoBehaviour
 
     public void OnClick()
     {
+        if (_reachMaxLevel)
+        {
+            return;
+        }
+
         if (_hasMoney)
         {
             // The price is read before AddLevel, so the charge is for the level being bought.

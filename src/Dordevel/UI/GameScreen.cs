@@ -75,7 +75,8 @@ namespace Dordevel.UI
 			base.Hide();
 			_train.StopAllSounds();
 			_train.gameObject.SetActive(false);
-			_currentCabin.gameObject.SetActive(false);
+			if (_currentCabin != null)
+				_currentCabin.gameObject.SetActive(false);
 			
 			_player.ClearUnlockedByVideoTrains();
 			_player.CheckAndResetCurrentPlayer();
