@@ -23,7 +23,14 @@ public static class Program
 		Console.WriteLine(Describe());
 		for (var line = Console.ReadLine(); line != null && !Application.QuitRequested; line = Console.ReadLine())
 		{
-			Execute(line);
+			try
+			{
+				Execute(line);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.GetBaseException().Message);
+			}
 			if (!Application.QuitRequested) Console.WriteLine(Describe());
 		}
 	}

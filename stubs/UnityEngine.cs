@@ -113,7 +113,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject { get; internal set; }
-		public new string name { get => gameObject.name; set => gameObject.name = value; }
+		public new string name => gameObject.name;
 		public Transform transform => gameObject.transform;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponentsInChildren<T>() => gameObject.Tree().SelectMany(g => g.Components.OfType<T>()).ToArray();

@@ -48,7 +48,7 @@ public class TrainTests
 	[Fact]
 	public void UpgradesChargeTheNextLevelUpToTheTop()
 	{
-		Game.Returning(500);
+		var save = Game.Returning(500);
 		PlayerPrefs.SetInt("Steam.Brakes", 4);
 		var screen = Game.Run("MainMenuScreen.ButtonStart", "wait 0.1", "MapScreen.ButtonTravel");
 		Assert.Equal("TrainInfoScreen: 500 | Engine | 100 | <UpgradeButton> | Stop | 80 | <UpgradeButton> | Brakes | 400 | Regular wagons | 150 | <UpgradeButton> | Medium wagons | 300 | <UpgradeButton> | Big wagons | 500 | <UpgradeButton>", screen);
@@ -60,6 +60,8 @@ public class TrainTests
 		Assert.Equal(400, PlayerPrefs.GetInt("Coins"));
 		Assert.StartsWith("GameScreen:", Game.Run("PopupController.ButtonClose", "TrainInfoScreen.OnNextButton"));
 		Assert.StartsWith("MainMenuScreen:", Game.Run("back", "MainMenuScreen.ButtonStart", "MapScreen.ButtonTravel", "TrainInfoScreen.ButtonBack", "back"));
+		Game.Start(save);
+		Assert.StartsWith("TrainInfoScreen: 400 | Engine | 200 |", Game.Run("MainMenuScreen.ButtonStart", "MapScreen.ButtonTravel"));
 	}
 
 	[Fact]
