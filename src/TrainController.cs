@@ -59,7 +59,6 @@ public class TrainController : MonoBehaviour
 
         EngineSound.Play();
         Rival.Init();
-        Rival.UnSubscribe();
         Rival.Subscribe();
     }
 
