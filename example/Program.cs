@@ -36,7 +36,7 @@ public static class Program
 	}
 
 	// A cabin is made for each train whose title passes bindCabin.
-	public static GameInstaller Build(Func<string, bool> bindCabin)
+	public static void Build(Func<string, bool> bindCabin)
 	{
 		var context = new GameObject("SceneContext").AddComponent<SceneContext>();
 		var installer = new GameObject("Installer").AddComponent<GameInstaller>();
@@ -64,7 +64,6 @@ public static class Program
 		for (var i = 0; i < 6; i++) Make<TrainParamController>(trainInfo.ParamsParent);
 
 		context.Installers = new MonoInstaller[] { installer };
-		return installer;
 	}
 
 	static T Make<T>(Transform parent) where T : Component => (T)Make(typeof(T), typeof(T).Name, parent);

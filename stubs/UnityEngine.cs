@@ -385,7 +385,7 @@ namespace UnityEngine
 		{
 			if (typeof(T) == typeof(Sprite)) return new Sprite { name = path } as T;
 			var file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), path + ".*").FirstOrDefault();
-			return file == null ? null : new TextAsset { name = path, text = File.ReadAllText(file) } as T;
+			return file == null ? null : new TextAsset { text = File.ReadAllText(file) } as T;
 		}
 	}
 
