@@ -18,7 +18,7 @@ public class CitiesCollection
 
 /// <summary>
 /// A city on the line. ConnectedWith[0] is the neighbour toward earlier cities and [1] the one toward later
-/// cities. Position is in halves of the map's size.
+/// cities; a city at an end of the line has its one neighbour alone. Position is in halves of the map's size.
 /// </summary>
 public class CityInfo
 {

@@ -66,9 +66,10 @@ public class MapController : MonoBehaviour, IDragHandler
                     finalPos.x = 0;
                 }
 
-                // The target is clamped before tweening, so the one-second move never ends outside
-                // the allowed area.
-                Content.DOLocalMove(GetCorrectedPosition(finalPos), 1f).Play();
+                // The target is clamped in world units, as _visibleArea is, before tweening, so the
+                // one-second move never ends outside the allowed area.
+                var scale = _mapRectTransform.lossyScale.x;
+                Content.DOLocalMove(GetCorrectedPosition(finalPos * scale) / scale, 1f).Play();
 
                 return _cityContollers[i];
             }
@@ -178,8 +179,7 @@ public class MapController : MonoBehaviour, IDragHandler
 
         var currentCity = _player.GetCurrentCity();
 
-        // A bound that is still zero counts as unset and is replaced by the next city's offset, so
-        // the first city sets all four bounds.
+        // The first city sets all four bounds; each later city widens them.
         _visibleArea = new Rect(0, 0, 0, 0);
         for (int i = 0; i < _collection.Cities.Length; i++)
         {
@@ -189,22 +189,22 @@ public class MapController : MonoBehaviour, IDragHandler
             cityItemView.Init(_collection.Cities[i], OnCityChoosed, OnLockedChoosed, currentCity, _mapRectTransform.rect.size / 2);
 
             var diff = (Vector2)(cityItemView.transform.position - Content.position);
-            if (diff.x < _visibleArea.xMin || Mathf.Approximately(_visibleArea.xMin, 0))
+            if (diff.x < _visibleArea.xMin || i == 0)
             {
                 _visibleArea.xMin = diff.x;
             }
 
-            if (diff.x > _visibleArea.xMax || Mathf.Approximately(_visibleArea.xMax, 0))
+            if (diff.x > _visibleArea.xMax || i == 0)
             {
                 _visibleArea.xMax = diff.x;
             }
 
-            if (diff.y < _visibleArea.yMin || Mathf.Approximately(_visibleArea.yMin, 0))
+            if (diff.y < _visibleArea.yMin || i == 0)
             {
                 _visibleArea.yMin = diff.y;
             }
 
-            if (diff.y > _visibleArea.yMax || Mathf.Approximately(_visibleArea.yMax, 0))
+            if (diff.y > _visibleArea.yMax || i == 0)
             {
                 _visibleArea.yMax = diff.y;
             }
@@ -307,9 +307,8 @@ public class MapController : MonoBehaviour, IDragHandler
     }
 
     /// <summary>
-    /// A locked city later in the collection than the current one picks ConnectedWith[1], otherwise
-    /// [0]. This needs two connections for the later case. A title that is not found counts as
-    /// index 0.
+    /// A locked city later in the collection than the current one picks ConnectedWith[1], or [0]
+    /// when it is the only one; otherwise [0]. A title that is not found counts as index 0.
     /// </summary>
     private void OnLockedChoosed(CityInfoController controller)
     {
@@ -330,7 +329,7 @@ public class MapController : MonoBehaviour, IDragHandler
 
         if (locked > current)
         {
-            OnCityChoosed(GetControllerByCityTitle(_currentCity.GetCityInfo().ConnectedWith[1]));
+            OnCityChoosed(GetControllerByCityTitle(_currentCity.GetCityInfo().ConnectedWith[Mathf.Min(1, _currentCity.GetCityInfo().ConnectedWith.Length - 1)]));
         }
         else
         {

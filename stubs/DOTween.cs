@@ -30,6 +30,8 @@ namespace DG.Tweening
 			return this;
 		}
 
+		public void Kill() => DOTween.Active.Remove(this);
+
 		// Moves the tween on and tells whether it has ended.
 		internal bool Tick(float deltaTime)
 		{

@@ -16,20 +16,21 @@ public class MapTests
 	public void TheMapMarksTheCitiesAndDrawsTheRoutes()
 	{
 		Assert.Equal("MapScreen: Arbor | <LockIcon> | Brook | <SelectedMark> | Cliff | <CurrentMark> | Dale | Elm | <LockIcon> | Ford | <LockIcon>", OpenMap("Cliff"));
-		Assert.Equal(12, Game.Find<MapController>().WaysParent.childCount);
+		Assert.Equal(10, Game.Find<MapController>().WaysParent.childCount);
 		Assert.Contains("Dale | <SelectedMark>", OpenMap("Cliff", "Dale"));
 		Assert.Contains("Brook | <SelectedMark>", OpenMap("Cliff", "Elm"));
-		Assert.Equal(12, Game.Find<MapController>().WaysParent.childCount);
+		Assert.Equal(10, Game.Find<MapController>().WaysParent.childCount);
 	}
 
 	[Theory]
-	[InlineData("CityInfoController#4.OnButtonClick", "Dale")]
-	[InlineData("CityInfoController#3.OnButtonClick", "Brook")]
-	[InlineData("CityInfoController#6.OnButtonClick", "Dale")]
-	[InlineData("CityInfoController#1.OnButtonClick", "Brook")]
-	public void TappingACitySelectsANeighbour(string tap, string selected)
+	[InlineData("Cliff", "CityInfoController#4.OnButtonClick", "Dale")]
+	[InlineData("Cliff", "CityInfoController#3.OnButtonClick", "Brook")]
+	[InlineData("Cliff", "CityInfoController#6.OnButtonClick", "Dale")]
+	[InlineData("Cliff", "CityInfoController#1.OnButtonClick", "Brook")]
+	[InlineData("Arbor", "CityInfoController#3.OnButtonClick", "Brook")]
+	public void TappingACitySelectsANeighbour(string current, string tap, string selected)
 	{
-		OpenMap("Cliff");
+		OpenMap(current);
 		Assert.Contains(selected + " | <SelectedMark>", Game.Run(tap));
 		Assert.Equal(selected, PlayerPrefs.GetString("SelectedCity", null));
 	}
@@ -47,6 +48,9 @@ public class MapTests
 		Assert.Equal((0f, -1000f), (content.position.x, content.position.y));
 		Game.Run("drag 0 9000");
 		Assert.Equal(1600, content.position.y, 3);
+		Game.Find<MapController>().transform.localScale = new Vector3(0.5f, 0.5f, 1);
+		Game.Run("MapScreen.ButtonBack", "MainMenuScreen.ButtonStart", "wait 1");
+		Assert.Equal(-600, content.localPosition.y, 3);
 	}
 
 	[Fact]

@@ -16,6 +16,7 @@ namespace Dordevel.UI
 		[Inject] PlayerData _player;
 
 		CabinController _currentCabin;
+		Sequence _rewardSequence;
 		TrainInfo _info;
 		CityInfo _city;
 		public Text Reward;
@@ -126,12 +127,15 @@ namespace Dordevel.UI
 			Reward.color = Color.white;
 			Reward.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 			// The text rises 200 units over 2 s. The fade waits 1 s and lasts 1 s, so both finish
-			// together and the text is then hidden. Colour and position are reset on each call so
-			// a new message restarts cleanly.
+			// together and the text is then hidden. The previous message's sequence is killed and
+			// colour and position are reset, so a new message restarts cleanly.
+			if (_rewardSequence != null)
+				_rewardSequence.Kill();
 			Sequence s = DOTween.Sequence();
 			s.Append(Reward.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, 200),2));
 			s.Join(Reward.DOColor(new Color(1, 1, 1, 0), 1).SetDelay(1));
 			s.Play().OnComplete(() => { Reward.gameObject.SetActive(false); });
+			_rewardSequence = s;
 		}
 	}
 }
