@@ -34,7 +34,7 @@ public class ResultsController : MonoBehaviour
     [Inject]
     private IDataManager _playerData;
 
-    public void Show(TrainController.GameResult result, int expBefore, int exp, Action onClose)
+    public void Show(TrainController.GameResult result, int expBefore, int gainedExp, Action onClose)
     {
         _onClose = onClose;
 
@@ -42,7 +42,7 @@ public class ResultsController : MonoBehaviour
 
         // The counter starts at the old experience and rises to old plus gained.
         Experience.ForceSetValue(expBefore);
-        Experience.SetValue(exp+expBefore);
+        Experience.SetValue(gainedExp+expBefore);
 
         PassengersCount.Show(result.PassengersLoaded);
         PassedStationsCount.Show(result.StationsPassed, 1f);

@@ -105,11 +105,11 @@ namespace Dordevel.UI
 
 		void OnGameFinished(TrainController.GameResult result)
 		{
-			// Experience is read before AddExperience changes it, so Results gets both the old and
-			// new values.
+			// Experience is read before AddExperience changes it, so Results gets both the old value
+			// and the gain.
 			var oldExp = _playerData.GetInt(Data.Params.Experience);
-			var newExp = _player.AddExperience(_city.Passengers, _city.StationsAtWay, result.PassengersLoaded, result.StationsPassed);
-			Results.Show(result, oldExp, newExp, OnCloseResults);
+			var gainedExp = _player.AddExperience(_city.Passengers, _city.StationsAtWay, result.PassengersLoaded, result.StationsPassed);
+			Results.Show(result, oldExp, gainedExp, OnCloseResults);
 		}
 
 		public void OnCloseResults()
