@@ -128,7 +128,6 @@ namespace Dordevel.UI
 			for (var i = 0; i < Mathf.Min(PARAM_ORDER.Length, Params.Length); i++)
 			{
 				var param = _info.GetParam(PARAM_ORDER[i]);
-				var price = param.GetPrice();
 				Params[i].Init(param, coins, () => { Show(new object[] { true }); });
 			}
 		}
