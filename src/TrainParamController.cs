@@ -52,7 +52,7 @@ public class TrainParamController : MonoBehaviour
         Value.gameObject.SetActive(false);
             
         // Example: BaseValue 1, MaxValue 5, Value 3, Bonus 0 gives 3/5 = 0.6 fill.
-        ValueBar.fillAmount = (param.Value * 1f + param.Bonus - param.BaseValue+1f)/(param.MaxValue - param.BaseValue+1);
+        ValueBar.fillAmount = (param.Value + param.Bonus - param.BaseValue+1f)/(param.MaxValue - param.BaseValue+1);
 
         Price.text = price.ToString();
     }
