@@ -297,7 +297,6 @@ namespace UnityEngine
 		public static int Min(int a, int b) => Math.Min(a, b);
 		public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-		public static bool Approximately(float a, float b) => Math.Abs(a - b) < 1e-5f;
 
 		public static float PingPong(float t, float length)
 		{
